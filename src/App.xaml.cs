@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace CssSpriter
+{
+    public partial class App : Application
+    {
+    }
+}
