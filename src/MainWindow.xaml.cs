@@ -42,7 +42,8 @@ namespace CssSpriter
             if (openFileDialog.ShowDialog().Value)
             {
                 foreach (var fileName in openFileDialog.FileNames)                
-                        Files.Add(new ImageInfo(new FileInfo(fileName)));                
+                    try { Files.Add(new ImageInfo(new FileInfo(fileName))); }
+                    catch (Exception) { MessageBox.Show(fileName + " could not be loaded as an image.", Title); }
             }
         }
 
@@ -56,7 +57,11 @@ namespace CssSpriter
             // Walks backwards so removing an item does not shift the ones still to check.
             for (int i = Files.Count; i-- > 0; )
                 if (ListViewFiles.SelectedItems.Contains(Files[i]))
+                {
+                    // Frees the decoded image, which also releases the lock on its file.
+                    Files[i].Image.Dispose();
                     Files.RemoveAt(i);
+                }
         }
 
         private void ListViewFiles_KeyDown(object sender, KeyEventArgs e)
@@ -115,18 +120,20 @@ namespace CssSpriter
 
         private void Window_Drop(object sender, DragEventArgs e)
         {
-            // Every dropped file is taken, whatever its extension; ImageInfo loads it as an image.
+            // Every dropped file is tried, whatever its extension; ImageInfo loads it as an image,
+            // and one that is not a readable image is skipped with a message.
             if(e.Data is DataObject && ((DataObject)e.Data).ContainsFileDropList())
                 foreach(string fileName in ((DataObject)e.Data).GetFileDropList())
-                    Files.Add(new ImageInfo(new FileInfo(fileName)));
+                    try { Files.Add(new ImageInfo(new FileInfo(fileName))); }
+                    catch (Exception) { MessageBox.Show(fileName + " could not be loaded as an image.", Title); }
         }
 
         private void SaveSpritesheet_Click(object sender, RoutedEventArgs e)
         {
             if (Files.Count < 1) return;
-            // Builds the sheet first if none was generated, so the saved offsets match the saved
-            // sheet.
-            if (ImagePreview.Source == null) GenerateSprite_Click(null, null);
+            // Builds the sheet anew from the current list, so the saved offsets match the saved
+            // sheet even after images were added or removed.
+            GenerateSprite_Click(null, null);
             if (ImagePreview.Source == null) return;
 
             var dialog = new VistaFolderBrowserDialog();
@@ -157,9 +164,11 @@ namespace CssSpriter
                 graphics.DrawImage(info.Image, 0, 0, 16, 16);
                 // Offsets are written negated because background-position moves the sheet left and
                 // up to show the image.
-                graphics.DrawString("background:url(sprites.png) no-repeat -" + info.OffsetX + "px -" + info.OffsetY + "px;", new System.Drawing.Font("Courier", 9), System.Drawing.Brushes.Black, new System.Drawing.PointF(30, 0));                
+                using (var font = new System.Drawing.Font("Courier", 9))
+                    graphics.DrawString("background:url(sprites.png) no-repeat -" + info.OffsetX + "px -" + info.OffsetY + "px;", font, System.Drawing.Brushes.Black, new System.Drawing.PointF(30, 0));                
                 customBitmap.Append(bmp);
                 switchBackgrounds = !switchBackgrounds;                
+                graphics.Dispose();
                 bmp.Dispose();
             }
             using (var fs = new FileStream(fileName + @"\css-sprite-coordinates.jpg", System.IO.FileMode.Create))
