@@ -139,9 +139,9 @@ namespace CssSpriter
             var dialog = new VistaFolderBrowserDialog();
             if (!dialog.ShowDialog().Value) return;
 
-            string fileName = dialog.SelectedPath;
+            string folderPath = dialog.SelectedPath;
             var bitmapSource = ImagePreview.Source as BitmapImage;
-            using (var fs = new FileStream(fileName + @"\sprites.png", System.IO.FileMode.Create))
+            using (var fs = new FileStream(folderPath + @"\sprites.png", System.IO.FileMode.Create))
                 new PngBitmapEncoder { Frames = { BitmapFrame.Create(bitmapSource) }, Interlace = PngInterlaceOption.Off, }.Save(fs);
             
             // One 16-pixel row per image, stacked into a 500-pixel-wide picture of coordinates.
@@ -171,16 +171,16 @@ namespace CssSpriter
                 graphics.Dispose();
                 bmp.Dispose();
             }
-            using (var fs = new FileStream(fileName + @"\css-sprite-coordinates.jpg", System.IO.FileMode.Create))
+            using (var fs = new FileStream(folderPath + @"\css-sprite-coordinates.jpg", System.IO.FileMode.Create))
                 new JpegBitmapEncoder { QualityLevel = 100, Frames = { BitmapFrame.Create(customBitmap.ToBitmapImage()) } }.Save(fs);
             customBitmap.Dispose();
             // Append mode only makes sure the file exists; the writer below then overwrites it.
-            using (var fs = new FileStream(fileName + @"\index.html", System.IO.FileMode.Append, FileAccess.Write, FileShare.Write))
+            using (var fs = new FileStream(folderPath + @"\index.html", System.IO.FileMode.Append, FileAccess.Write, FileShare.Write))
                 fs.Close(); //create file, but close afterwars
             // Written as ASCII, so any character outside ASCII in a file name turns into a
             // question mark.
-            using (var sr = new StreamWriter(fileName + @"\index.html", false, Encoding.ASCII))
-                sr.Write(GenerateHtml());
+            using (var writer = new StreamWriter(folderPath + @"\index.html", false, Encoding.ASCII))
+                writer.Write(GenerateHtml());
         }
 
         private void Help_Click(object sender, RoutedEventArgs e)        
